@@ -24,7 +24,7 @@ namespace Dalnelio.WebFillerLite.Logic
 
             // Set references and compiler parameters
             CompilerParameters parms = new CompilerParameters();
-            parms.ReferencedAssemblies.Add("system.dll");
+            parms.ReferencedAssemblies.Add("System.dll");
             parms.ReferencedAssemblies.Add(typeof(Request).Assembly.Location);
             parms.CompilerOptions = "/t:library";
             parms.GenerateInMemory = true;

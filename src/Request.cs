@@ -1,0 +1,9 @@
+using System;
+
+namespace Dalnelio.WebFillerLite.Contract
+{
+    public class Request
+    {
+        public String ClientReference { get; set; }
+    }
+}
