@@ -150,7 +150,9 @@ namespace Dalnelio.WebFillerLite.Logic
                 propertyValue = ReflectionHelper.GetPropertyValue(request, property);
             }
 
-            if (propertyValue.GetType() == typeof(Boolean))
+            if (propertyValue == null)
+                return string.Empty;
+            else if (propertyValue.GetType() == typeof(Boolean))
             {
                 bool fieldvalue = (Boolean)propertyValue;
 

@@ -52,6 +52,7 @@ namespace Dalnelio.WebFillerLite.Logic
 
             // Compile it and check for errors
             CompilerResults results = compiler.CompileAssemblyFromSource(parms, fullProgram.ToString());
+            codeProvider.Dispose();
 
             // Report compilation error and return error
             if (results.Errors.Count > 0)

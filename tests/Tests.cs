@@ -51,6 +51,8 @@ namespace Dalnelio.WebFillerLite.Tests
             Assert.Equal("", Input(document, 1).GetAttribute("checked"));
             Assert.Equal("true", Input(document, 2).GetAttribute("checked"));
             Assert.Equal("false", Input(document, 3).GetAttribute("checked"));
+            FieldMappings.PopulateFormValues(document, new Request());
+            Assert.Equal("", Input(document, 1).GetAttribute("value"));
         }
 
         [Fact]
@@ -58,6 +60,9 @@ namespace Dalnelio.WebFillerLite.Tests
         {
             HtmlDocument document = Show("<input mappingpath='ClientReference' value='REF-2'><input mappingpath='ClientReference' value='REF-3'>");
             Request request = new Request { ClientReference = "REF-1" };
+            FieldMappings.UpdateFormValues(document, request);
+            Assert.Equal("REF-2", request.ClientReference);
+            request.ClientReference = null;
             FieldMappings.UpdateFormValues(document, request);
             Assert.Equal("REF-2", request.ClientReference);
         }
