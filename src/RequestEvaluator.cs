@@ -66,10 +66,7 @@ namespace Dalnelio.WebFillerLite.Logic
             Object scriptObject = assembly.CreateInstance("Dalnelio.WebFillerLite.Logic.Evaluator");
             Type scriptClass = scriptObject.GetType();
             MethodInfo methodInfo = scriptClass.GetMethod("Evaluate");
-            object[] parms2 = new object[] { request };
-            object result = methodInfo.Invoke(scriptObject, parms2);
-
-            return result;
+            return methodInfo.Invoke(scriptObject, new object[] { request });
         }
     }
 }
